@@ -1,0 +1,64 @@
+using UnityEngine;
+
+public class RewardParticlesScript : MonoBehaviour
+{
+	private MultiplayerGameManager _mpManager;
+	private GameManager _spManager;
+
+	// Use this for initialization
+	void Start()
+	{
+		_mpManager = GameObject.Find("GameManager").GetComponent<MultiplayerGameManager>();
+		if (_mpManager == null) {
+			_spManager = GameObject.Find ("GameManager").GetComponent<GameManager>();
+		}
+	}
+	
+
+	public ParticleSystem _ptclYellow;
+	public ParticleSystem _ptclGreen;
+	public ParticleSystem _ptclBlue;
+	public ParticleSystem _ptclRed;
+
+	private float _liveTime = 2;
+	// Update is called once per frame
+	void Update()
+	{
+		if (_spManager != null) {
+			if ((int)_spManager.state == (int)GameManager.State.PlayState) {
+				_liveTime -= Time.deltaTime;
+				if (_liveTime <= 0) {
+					Destroy (gameObject);
+				}
+			} else if ((int)_spManager.state == (int)GameManager.State.EndState) {
+				_ptclYellow.Pause ();
+				_ptclGreen.Pause ();
+				_ptclBlue.Pause ();
+				_ptclRed.Pause ();
+
+			}
+
+		} else {
+			if ((int)_mpManager.state == (int)GameManager.State.PlayState)
+			{
+				_liveTime -= Time.deltaTime;
+				if (_liveTime <= 0)
+				{
+					Destroy(gameObject);
+				}
+			}
+			else if ((int)_mpManager.state == (int)GameManager.State.EndState)
+			{
+				_ptclYellow.Pause();
+				_ptclGreen.Pause();
+				_ptclBlue.Pause();
+				_ptclRed.Pause();
+				
+			}
+
+		}
+
+
+	}
+
+}
