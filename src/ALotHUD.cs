@@ -330,7 +330,7 @@ public class ClientHUD : MonoBehaviour
 		{
 			case HudState.InLobby:
 				//update hud texts and depending on connection status
-				if (client.clientState == ClientScript.ClientState.InLobbyAsClient)
+				if (client.clientState == ClientScript.ClientState.InLobby)
 				{
 					((Text)_InLobby.transform.FindChild("txt_lobbyinfo").GetComponent<Text>()).text = "WAITING TILL THE GAME STARTS";
 

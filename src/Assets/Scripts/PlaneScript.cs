@@ -66,7 +66,7 @@ public class PlaneScript : MonoBehaviour
 		_gotInput = joystick.pressed;
 		
 		// Check if the gameManager.state is PlayState
-		if (gameManager.state == (int)GameManager.State.PlayState)
+		if (gameManager.state == GameManager.STATE_PLAYING)
 		{
 			// Check if the mouse is pressed.
 			if (_gotInput)
@@ -100,7 +100,7 @@ public class PlaneScript : MonoBehaviour
 
 		    transform.position += transform.forward * _speed * Time.deltaTime;
 		}
-		else if (gameManager.state == (int)GameManager.State.FallingState)
+		else if (gameManager.state == GameManager.STATE_END)
 		{
 			if (_speed > 0)
 			{

@@ -108,7 +108,7 @@ public class MainPlane : MonoBehaviour {
 	{
 		_gotInput = joystick.pressed;
 
-		if (_gameManager.state == GameManager.GameState.Started) {
+		if (_gameManager.state == GameManager.STATE_PLAYING) {
 			if (_gotInput) {
 				transform.rotation = Quaternion.LookRotation (new Vector3 (joystick.getInputDirection ().x, 0f, joystick.getInputDirection ().y));
 				_speed = maxSpeed * joystick.getInputPower ();
@@ -132,7 +132,7 @@ public class MainPlane : MonoBehaviour {
 			}
 			CheckLevelBoundaries ();
 			transform.position = transform.position + transform.forward * _speed * Time.deltaTime;
-		} else if (_gameManager.state == GameManager.GameState.Ended) {
+		} else if (_gameManager.state == GameManager.STATE_END) {
 			if (_speed > 0f) {
 				_speed = _speed - maxSpeed * Time.deltaTime;
 				if (_speed < 0f) {
