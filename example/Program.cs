@@ -96,13 +96,16 @@ public static class Player
 		throw new Exception(target.name + " has no method " + method);
 	}
 
+	/// <summary>The screen holds the UI from -400 to 400 across and -300 to 300 up; the world's sprites show wherever the camera is.</summary>
+	static bool OnScreen(Transform t) { return !(t is RectTransform) || (Math.Abs(t.position.x) <= 400 && Math.Abs(t.position.y) <= 300); }
+
 	static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
 
 	/// <summary>Prints the screen: the scene, the texts, the input fields, the images and sprites, the playing animations.</summary>
 	static void Show()
 	{
 		Console.WriteLine("=== scene " + Application.loadedLevelName);
-		foreach (Transform t in Engine.Roots().SelectMany(r => r.transform.Tree()).Where(t => t.gameObject.activeInHierarchy))
+		foreach (Transform t in Engine.Roots().SelectMany(r => r.transform.Tree()).Where(t => t.gameObject.activeInHierarchy && OnScreen(t)))
 		{
 			GameObject g = t.gameObject;
 			InputField field = g.GetComponent<InputField>();
@@ -112,7 +115,7 @@ public static class Player
 			Image image = g.GetComponent<Image>();
 			if (image != null && image.sprite != null) Console.WriteLine("image " + Path(t) + " = " + image.sprite.name);
 			SpriteRenderer sprite = g.GetComponent<SpriteRenderer>();
-			if (sprite != null && sprite.sprite != null && sprite.color.a > 0) Console.WriteLine("sprite " + Path(t) + " = " + sprite.sprite.name + " at " + t.position);
+			if (sprite != null && sprite.sprite != null && sprite.color.a > 0) Console.WriteLine("sprite " + Path(t) + " = " + sprite.sprite.name + " at " + t.position + " facing " + Mathf.RoundToInt(t.rotation.eulerAngles.y));
 			Animation animation = g.GetComponent<Animation>();
 			if (animation != null && animation.isPlaying) Console.WriteLine("animation " + Path(t) + " plays " + animation.playing);
 		}

@@ -280,7 +280,6 @@ public static class Scenes
 		Btn(search, "btnBackSearch", "Terug", "Back", hud.showHudWaiting);
 		Transform inLobby = Lobby(multi, "InLobby", hud.sendLobbyChatMessage);
 		Btn(inLobby, "btnLeaveLobby", "Verlaat lobby", "Leave lobby", hud.leaveLobby);
-		Joystick(inLobby, JoystickPosition);
 		Transform asHost = Lobby(multi, "InLobbyAsHost", hud.sendLobbyHostChatMessage);
 		Btn(asHost, "btnStartGame", "Start het spel", "Start the game", hud.startGame);
 		Btn(asHost, "btnCloseLobby", "Sluit lobby", "Close lobby", hud.closeLobby);
@@ -322,7 +321,7 @@ public static class Scenes
 		Label(select.transform, "Text", "Paper Plane");
 		SelectPlaneButton selectButton = select.GetComponent<SelectPlaneButton>();
 		select.GetComponent<Button>().onClick.AddListener(welcome ? (UnityAction)selectButton.ShowPlaneSelectWelcomeScreen : selectButton.ShowPlaneSelect);
-		GameObject area = UI(loaderName, parent, typeof(Mask), typeof(PlaneLoader), typeof(Animation));
+		GameObject area = UI(loaderName, parent, typeof(Mask), typeof(PlaneLoader), typeof(Animation)).At(-365, -150);
 		selectButton.planeScrollArea = area;
 		PlaneLoader loader = area.GetComponent<PlaneLoader>();
 		loader.btnPrefab = _planeButton;
@@ -339,10 +338,113 @@ public static class Scenes
 		GameObject input = UI("inp_chat", lobby, typeof(Image), typeof(InputField));
 		input.GetComponent<InputField>().textComponent = Label(input.transform, "Text", "");
 		Btn(lobby, name == "InLobby" ? "btnSend" : "btnSendHost", "Stuur", "Send", send);
+		Joystick(lobby, JoystickPosition);
 		return lobby;
 	}
 
-	static void Game() { }
+	/// <summary>What the game scenes share: camera, canvas, the HUD, the end, pause, countdown and transition panels.</summary>
+	class Hud
+	{
+		public GameObject canvas, txtDestination, txtTimer, txtScore, txtCheckpoint, txtVind, pnlPlaymode, pnlResume, pnlPause, pnlTransition, pnlCountdown, txtRecievePoints;
+		public Animation recievePoints1, recieveTime1;
+	}
 
-	static void MultiplayerGame() { }
+	static Hud GameHud(UnityAction pause, UnityAction resume, UnityAction restart, UnityAction mainMenu)
+	{
+		Prefabs();
+		Obj("Main Camera", null, typeof(Camera), typeof(CamScript)).At(0, 10, 0);
+		Hud hud = new Hud { canvas = MakeCanvas() };
+		hud.pnlPlaymode = UI("pnlPlaymode", hud.canvas.transform);
+		Transform play = hud.pnlPlaymode.transform;
+		foreach (string panel in new[] { "Time", "Score", "Checkpoint" })
+		{
+			GameObject container = UI("pnl" + panel, play, typeof(HudAnimation));
+			Anim(container, "hud_bump");
+			typeof(Hud).GetField("txt" + panel.Replace("Time", "Timer")).SetValue(hud, Label(container.transform, "txt" + panel.Replace("Time", "Timer"), "").gameObject);
+		}
+		hud.txtDestination = Label(play, "txtDestination", "").gameObject;
+		Anim(hud.txtDestination, "txtDestination_show");
+		UI("imgDestTimeIndicator", UI("maskDestTimeIndicator", play, typeof(Mask)).transform, typeof(Image));
+		hud.txtVind = Label(play, "txtVind", "Vind de bestemming!", "Find the destination!").gameObject;
+		hud.recievePoints1 = Anim(UI("recievePoints1", play), "recievePoints");
+		hud.txtRecievePoints = Label(hud.recievePoints1.transform, "txtRecievePoints", "").gameObject;
+		hud.recieveTime1 = Anim(UI("recieveTime1", play), "recieveTime");
+		Label(hud.recieveTime1.transform, "txtRecieveTime", "+5");
+		Joystick(play, JoystickPosition);
+		Btn(play, "btnPause", "Pauze", "Pause", pause);
+
+		hud.pnlResume = UI("pnlResume", hud.canvas.transform);
+		Transform end = hud.pnlResume.transform;
+		Label(end, "txtEnd", "Einde van het spel", "Game over");
+		foreach (string[] field in new[] { new[] { "Score", "Score", "TotalScore" }, new[] { "Tijd", "Time", "Time" }, new[] { "Bestemmingen", "Destinations", "Locations" } })
+		{
+			Label(end, "txt" + field[2] + "Label", field[0], field[1]);
+			Label(end, "txtfld_" + field[2], "");
+		}
+		Btn(end, "btnRestart", "Opnieuw", "Restart", restart);
+		Btn(end, "btnMainMenu", "Hoofdmenu", "Main menu", mainMenu);
+
+		hud.pnlPause = UI("pnlPause", hud.canvas.transform);
+		Label(hud.pnlPause.transform, "txtPaused", "Gepauzeerd", "Paused");
+		Btn(hud.pnlPause.transform, "btnResume", "Verder", "Resume", resume);
+		Btn(hud.pnlPause.transform, "btnRestartPause", "Opnieuw", "Restart", restart);
+		Btn(hud.pnlPause.transform, "btnMainMenuPause", "Hoofdmenu", "Main menu", mainMenu);
+
+		CountdownPanel countdown = UI("pnlCountdown", hud.canvas.transform, typeof(CountdownPanel)).GetComponent<CountdownPanel>();
+		countdown.number3 = Label(countdown.transform, "number3", "3").gameObject;
+		countdown.number2 = Label(countdown.transform, "number2", "2").gameObject;
+		countdown.number1 = Label(countdown.transform, "number1", "1").gameObject;
+		countdown.backgroundRight = UI("backgroundRight", countdown.transform);
+		countdown.backgroundLeft = UI("backgroundLeft", countdown.transform);
+		foreach (GameObject part in new[] { countdown.number3, countdown.number2, countdown.number1, countdown.backgroundRight, countdown.backgroundLeft }) Anim(part, "countdown_" + part.name);
+		hud.pnlCountdown = countdown.gameObject;
+		hud.pnlTransition = Transition(hud.canvas.transform, true).gameObject;
+		return hud;
+	}
+
+	static void Game()
+	{
+		GameManager manager = null;
+		Hud hud = GameHud(() => manager.OpenPausePanel(), () => manager.ClosePausePanel(), () => manager.RestartGame(), () => manager.OpenMainMenu());
+		manager = Obj("GameManager", null, typeof(GameManager)).GetComponent<GameManager>();
+		manager.planes = _planes;
+		manager.txtDestination = hud.txtDestination; manager.txtTimer = hud.txtTimer; manager.txtScore = hud.txtScore;
+		manager.txtCheckpoint = hud.txtCheckpoint; manager.txtVind = hud.txtVind;
+		manager.pnlPlaymode = hud.pnlPlaymode; manager.pnlResume = hud.pnlResume; manager.pnlPause = hud.pnlPause;
+		manager.pnlTransition = hud.pnlTransition; manager.pnlCountdown = hud.pnlCountdown;
+		manager.recievePoints1 = hud.recievePoints1; manager.txtRecievePoints = hud.txtRecievePoints; manager.recieveTime1 = hud.recieveTime1;
+		manager.netherlands = _netherlands; manager.europe = _europe;
+
+		// The arrow buttons steer the plane named Plane.
+		Transform play = hud.pnlPlaymode.transform;
+		UI("btnUp", play, typeof(Image), typeof(ButtonUpScript));
+		UI("btnDown", play, typeof(Image), typeof(ButtonDownScript));
+		UI("btnLeft", play, typeof(Image), typeof(ButtonLeftScript));
+		UI("btnRight", play, typeof(Image), typeof(ButtonRightScript));
+		GameObject plane = Obj("Plane", null, typeof(SpriteRenderer), typeof(PlaneScript));
+		plane.GetComponent<SpriteRenderer>().sprite = new Sprite("plane_arrows");
+		plane.GetComponent<PlaneScript>().gameManager = manager;
+		plane.GetComponent<PlaneScript>().joystick = play.FindChild("JoyStick").GetComponent<JoystickScript>();
+	}
+
+	static void MultiplayerGame()
+	{
+		MultiplayerGameManager manager = null;
+		Hud hud = GameHud(() => manager.OpenPausePanel(), () => manager.ClosePausePanel(), () => manager.RestartGame(), () => manager.OpenMainMenu());
+		GameObject game = Obj("GameManager", null, typeof(MultiplayerGameManager), typeof(MultiplayerController));
+		manager = game.GetComponent<MultiplayerGameManager>();
+		MultiplayerController controller = game.GetComponent<MultiplayerController>();
+		manager.controller = controller;
+		controller.manager = manager;
+		controller.planes = _planes;
+		controller.prefabScorePanel = _scorePanel;
+		manager.txtDestination = hud.txtDestination; manager.txtTimer = hud.txtTimer; manager.txtScore = hud.txtScore;
+		manager.txtCheckpoint = hud.txtCheckpoint; manager.txtVind = hud.txtVind;
+		manager.pnlPlaymode = hud.pnlPlaymode; manager.pnlResume = hud.pnlResume; manager.pnlPause = hud.pnlPause;
+		manager.pnlTransition = hud.pnlTransition; manager.pnlCountdown = hud.pnlCountdown;
+		manager.recievePoints1 = hud.recievePoints1; manager.txtReceivePoints = hud.txtRecievePoints; manager.recieveTime1 = hud.recieveTime1;
+		manager.netherlands = _netherlands; manager.europe = _europe;
+		UI("pnlEndScreen", hud.pnlResume.transform);
+		Btn(hud.pnlResume.transform, "btnVisitSynolix", "Bezoek ons", "Visit us", manager.VisitSynolix);
+	}
 }

@@ -63,8 +63,7 @@ public class ClientHUD : MonoBehaviour
 	void Update()
 	{
 		//check if any event happend in client
-		if (client.connected)
-			handleNetworkEvents ();
+		handleNetworkEvents ();
 
 		//update all hud informations
 		hudUpdate ();
@@ -110,7 +109,7 @@ public class ClientHUD : MonoBehaviour
 
 				if (_player == null) {
 					_player = Instantiate (planes[PlayerPrefs.GetInt("planeID")], Vector3.zero, Quaternion.identity) as GameObject;
-					_player.GetComponent<MainPlane> ().joystick = _InLobby.transform.FindChild ("JoyStick").GetComponent<JoystickScript> ();
+					_player.GetComponent<MainPlane> ().joystick = _InLobbyAsHost.transform.FindChild ("JoyStick").GetComponent<JoystickScript> ();
 					_player.GetComponent<MainPlane> ().initialize (MainPlane.PlaneType.LobbyPlane);
 					Camera.main.GetComponent<CamScript>().objectToFollow = _player.gameObject;
 				}

@@ -164,7 +164,14 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static void Log(object message) { Console.WriteLine(message); }
+		static string _last;
+		/// <summary>Prints to the console; a message repeated at once is collapsed, as the console's Collapse does.</summary>
+		public static void Log(object message)
+		{
+			string text = message + "";
+			if (text != _last) Console.WriteLine(text);
+			_last = text;
+		}
 	}
 
 	/// <summary>The player's side of the stand-in: scenes, frames, input and the life cycle.</summary>
