@@ -284,21 +284,25 @@ public static class Scenes
 		Btn(asHost, "btnStartGame", "Start het spel", "Start the game", hud.startGame);
 		Btn(asHost, "btnCloseLobby", "Sluit lobby", "Close lobby", hud.closeLobby);
 
-		// Settings: customisations and about.
+		// Settings, customisations and about: three panels in the same place.
 		menu.pnlSettings = UI("pnlSettings", scroll).At(0, -450).Off();
 		Transform settings = menu.pnlSettings.transform;
+		Label(settings, "txtSettings", "Instellingen", "Settings");
 		Btn(settings, "btnCustomisations", "Aanpassen", "Customise", menu.ShowCustomisations);
 		Btn(settings, "btnAbout", "Over", "About", menu.ShowAbout);
 		Btn(settings, "btnBackSettings", "Terug", "Back", () => menu.MoveMenuTo(0));
-		menu.pnlCustomisations = UI("pnlCustomisations", settings, typeof(PlayerSettings)).Off();
-		PlayerSettings player = menu.pnlCustomisations.GetComponent<PlayerSettings>();
-		Label(menu.pnlCustomisations.transform, "txtYourName", "Jouw naam", "Your name");
-		player.nameInputField = NameField(menu.pnlCustomisations.transform, "inp_Name", true);
-		Btn(menu.pnlCustomisations.transform, "btnSaveName", "Opslaan", "Save", player.SetPlayerNameOptions);
-		PlanePicker(UI("pnlPlanes", menu.pnlCustomisations.transform).transform, "pnlPlaneButtons", "options", false);
-		menu.pnlAbout = UI("pnlAbout", settings).Off();
+		menu.pnlCustomisations = UI("pnlCustomisations", scroll, typeof(PlayerSettings)).At(0, -450).Off();
+		Transform customisations = menu.pnlCustomisations.transform;
+		PlayerSettings player = customisations.GetComponent<PlayerSettings>();
+		Label(customisations, "txtYourName", "Jouw naam", "Your name");
+		player.nameInputField = NameField(customisations, "inp_Name", true);
+		Btn(customisations, "btnSaveName", "Opslaan", "Save", player.SetPlayerNameOptions);
+		PlanePicker(UI("pnlPlanes", customisations).transform, "pnlPlaneButtons", "options", false);
+		Btn(customisations, "btnBackCustomisations", "Terug", "Back", menu.ShowSettings);
+		menu.pnlAbout = UI("pnlAbout", scroll).At(0, -450).Off();
 		Label(menu.pnlAbout.transform, "txtAbout", "Vlieg je papieren vliegtuig naar elke bestemming.", "Fly your paper plane to every destination.");
 		Btn(menu.pnlAbout.transform, "btnWebsite", "Website", "Website", () => menu.OpenURL("http://gamestudio.example"));
+		Btn(menu.pnlAbout.transform, "btnBackAbout", "Terug", "Back", menu.ShowSettings);
 
 		menu.pnlTransition = Transition(canvas.transform, true).gameObject;
 	}
