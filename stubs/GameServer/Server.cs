@@ -45,7 +45,6 @@ public static class Server
 		if (_hostId < 0) { Console.WriteLine("Port " + Port + " is taken."); return; }
 		Console.WriteLine("Game server on port " + Port + ", game type " + _gameType + ", level " + _levelId + ". Type quit to stop.");
 		new Thread(() => { string line; while ((line = Console.ReadLine()) != null) if (line.Trim() == "quit") _quit = true; }) { IsBackground = true }.Start();
-		Console.CancelKeyPress += (s, e) => { e.Cancel = true; _quit = true; };
 
 		byte[] buffer = new byte[BufferSize];
 		while (!_quit)

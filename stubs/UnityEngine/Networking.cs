@@ -9,9 +9,9 @@ using System.Net.Sockets;
 
 namespace UnityEngine.Networking
 {
-	public enum QosType { Unreliable, UnreliableFragmented, UnreliableSequenced, Reliable, ReliableFragmented, ReliableSequenced, StateUpdate }
+	public enum QosType { ReliableSequenced }
 
-	public enum NetworkEventType { DataEvent, ConnectEvent, DisconnectEvent, Nothing, BroadcastEvent }
+	public enum NetworkEventType { DataEvent, ConnectEvent, DisconnectEvent, Nothing }
 
 	public class ConnectionConfig
 	{
@@ -21,9 +21,7 @@ namespace UnityEngine.Networking
 
 	public class HostTopology
 	{
-		public ConnectionConfig DefaultConfig;
-		public int MaxDefaultConnections;
-		public HostTopology(ConnectionConfig defaultConfig, int maxDefaultConnections) { DefaultConfig = defaultConfig; MaxDefaultConnections = maxDefaultConnections; }
+		public HostTopology(ConnectionConfig defaultConfig, int maxDefaultConnections) { }
 	}
 
 	public static class NetworkTransport
