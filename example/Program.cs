@@ -5,6 +5,7 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -39,8 +40,8 @@ public static class Player
 	/// <summary>Runs one command; returns the frames it takes before the next one.</summary>
 	static int Execute(string line)
 	{
-		int hash = line.IndexOf('#');
-		string[] words = (hash >= 0 ? line.Substring(0, hash) : line).Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		Match comment = Regex.Match(line, @"(^|\s)#");
+		string[] words = (comment.Success ? line.Substring(0, comment.Index) : line).Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) return 0;
 		string rest = words.Length > 1 ? string.Join(" ", words.Skip(1)) : "";
 		try
@@ -53,7 +54,7 @@ public static class Player
 				case "key": Engine.keyDown = (KeyCode)Enum.Parse(typeof(KeyCode), rest); return 1;
 				case "pointer":
 					Engine.mouseDown = rest != "up";
-					if (Engine.mouseDown) Engine.mousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0);
+					if (Engine.mouseDown) Engine.mousePosition = new Vector3(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture), 0);
 					return 1;
 				case "click":
 					Button button = Target(rest).GetComponent<Button>();
@@ -89,15 +90,15 @@ public static class Player
 			MethodInfo m = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (m == null) continue;
 			ParameterInfo[] ps = m.GetParameters();
-			object[] args = ps.Select(p => arg == null ? (p.HasDefaultValue ? p.DefaultValue : null) : p.ParameterType == typeof(int) ? int.Parse(arg) : p.ParameterType == typeof(float) ? float.Parse(arg) : (object)arg).ToArray();
+			object[] args = ps.Select(p => arg == null ? (p.HasDefaultValue ? p.DefaultValue : null) : p.ParameterType == typeof(int) ? int.Parse(arg) : p.ParameterType == typeof(float) ? float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture) : (object)arg).ToArray();
 			m.Invoke(c, args);
 			return;
 		}
 		throw new Exception(target.name + " has no method " + method);
 	}
 
-	/// <summary>The screen holds the UI from -400 to 400 across and -300 to 300 up; the world's sprites show wherever the camera is.</summary>
-	static bool OnScreen(Transform t) { return !(t is RectTransform) || (Math.Abs(t.position.x) <= 400 && Math.Abs(t.position.y) <= 300); }
+	/// <summary>The UI is drawn under a canvas, and the screen holds it from -400 to 400 across and -300 to 300 up; the world's sprites show wherever the camera is.</summary>
+	static bool OnScreen(Transform t) { return !(t is RectTransform) || (t.root.GetComponent<CanvasScaler>() != null && Math.Abs(t.position.x) <= 400 && Math.Abs(t.position.y) <= 300); }
 
 	static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
 

@@ -304,6 +304,7 @@ public static class Scenes
 		Btn(menu.pnlAbout.transform, "btnWebsite", "Website", "Website", () => menu.OpenURL("http://gamestudio.example"));
 		Btn(menu.pnlAbout.transform, "btnBackAbout", "Terug", "Back", menu.ShowSettings);
 
+		welcome.transform.SetParent(canvas.transform, false);
 		menu.pnlTransition = Transition(canvas.transform, true).gameObject;
 	}
 

@@ -62,7 +62,7 @@ public class GameTests
 			player.Send("wait " + (Seconds(after) + 1));
 			List<string> end = player.Show();
 			Assert.Equal("1", Text(end, "txtfld_Locations"));
-			Assert.Contains(Text(end, "txtfld_Time"), new[] { "35sec", "36sec" });
+			Assert.InRange(float.Parse(Text(end, "txtfld_Time").Replace("sec", ""), System.Globalization.CultureInfo.InvariantCulture), 35f, 36.5f);
 		}
 	}
 

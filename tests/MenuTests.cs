@@ -32,7 +32,7 @@ public class MenuTests
 			player.Send("type inp_PlayerName Alice", "wait 0.1", "click btnApply", "click btn_SelectPlane", "click Rocket", "click btnClose", "wait 0.5");
 			List<string> screen = player.Show();
 			Assert.Equal("Rocket", Text(screen, "pnlSelectPlane/btn_SelectPlane/Text"));
-			Assert.Contains("animation WelcomeScreen plays welcomeScreen_BackgroundFadeOut", screen);
+			Assert.Contains("animation Canvas/WelcomeScreen plays welcomeScreen_BackgroundFadeOut", screen);
 			Assert.Contains("click btnApply: the button does not respond", player.Quit());
 		}
 		using (var again = new Player(dir: dir, firstRun: true))
@@ -92,6 +92,8 @@ public class MenuTests
 			List<string> screen = player.Show();
 			Assert.Equal("Zeppelin", Text(screen, "pnlPlanes/btn_SelectPlane/Text"));
 			Assert.Contains("image Canvas/ScrollContent/pnlCustomisations/pnlPlanes/btn_SelectPlane/Image = plane_zeppelin", screen);
+			player.Send("click btn_SelectPlane", "click btnPlane(Clone)#2 # the second plane", "wait 0.1");
+			Assert.Equal("Jet", Text(player.Show(), "pnlPlanes/btn_SelectPlane/Text"));
 			player.Send("type inp_Name", "click btnSaveName", "wait 0.1");
 			Assert.Equal("Bob", Text(player.Show(), "pnlCustomisations/inp_Name"));
 			player.Send("type inp_Name Robert", "click btnSaveName", "wait 0.1");

@@ -28,6 +28,7 @@ public class CountdownPanel : MonoBehaviour {
 		number3.GetComponent<Animation>().Stop();
 		backgroundRight.GetComponent<Animation>().Stop();
 		backgroundLeft.GetComponent<Animation>().Stop();
+		CancelInvoke("DisableCountdownPanel");
 	}
 
 	void DisableCountdownPanel(){

@@ -263,7 +263,7 @@ public class GameManager : MonoBehaviour {
 	public void Discovered(float scoreManipulator = 1){						//Manipulator to increase score depending on timegot to destination
 		Invoke("AddScore", 1f);		//slowly increasing number -> Animation interval
 		
-		if(scoreManipulator > 1){
+		if(scoreManipulator > 2){
 			_score += Mathf.RoundToInt(100 * (scoreManipulator/2)); 			//Give score for discovery
 			txtRecievePoints.GetComponent<Text>().text = Mathf.RoundToInt(100 * (scoreManipulator/2)).ToString();	//For display of recieved points
 			_tempDisplayScore = Mathf.RoundToInt(100) * (scoreManipulator/2);
@@ -327,7 +327,7 @@ public class GameManager : MonoBehaviour {
 			_txtResTime.text = _levelToLoad.playTime.ToString() + " sec";
 		}else if(_gameMode == _mode_Survival){
 			_txtResCheckpoints.text = _discoveredDestPoints.ToString();
-			_txtResTime.text = Mathf.Round (_survivedTime*100/100).ToString() + "sec";
+			_txtResTime.text = (Mathf.Round (_survivedTime*100)/100).ToString() + "sec";
 		}
 	}//method EndGame
 	
@@ -378,7 +378,7 @@ public class GameManager : MonoBehaviour {
 	}//method GenerateNewDest
 	
 	void AddScore(){
-		_displayedScore += Mathf.RoundToInt (_tempDisplayScore);
+		_displayedScore = Mathf.RoundToInt (_score);
 	}//method AddScore
 	
 	void AddSurvivalRewardTime(){

@@ -58,7 +58,7 @@ public static class Server
 					_clients[connectionId] = new Client { connectionId = connectionId };
 					break;
 				case NetworkEventType.DataEvent:
-					if (_clients.ContainsKey(connectionId)) Handle(_clients[connectionId], (myMessage)new BinaryFormatter().Deserialize(new MemoryStream(buffer, 0, size)));
+					if (_clients.ContainsKey(connectionId)) Handle(_clients[connectionId], (myMessage)new BinaryFormatter { Binder = new MessageBinder() }.Deserialize(new MemoryStream(buffer, 0, size)));
 					break;
 				case NetworkEventType.DisconnectEvent:
 					if (_clients.ContainsKey(connectionId)) Drop(_clients[connectionId]);

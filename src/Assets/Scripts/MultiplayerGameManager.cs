@@ -324,7 +324,7 @@ public class MultiplayerGameManager : MonoBehaviour
     {
         Invoke("AddScore", 1);
 
-        if (scoreManipulator > 1)
+        if (scoreManipulator > 2)
         {
 
             _score += (int)((100 * (scoreManipulator / 2)));
@@ -482,7 +482,7 @@ public class MultiplayerGameManager : MonoBehaviour
 
     private void AddScore()
     {
-        _displayedScore += (int)_tempDisplayScore;
+        _displayedScore = _score;
     }
 
     private void AddSurvivalRewardTime()

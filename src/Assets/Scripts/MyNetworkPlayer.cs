@@ -34,6 +34,8 @@ public class MyNetworkPlayer : MonoBehaviour
 	{
 		_timeSinceLastUpdate += Time.deltaTime;
 
+		if (_lastPositions.Count == 0) return;
+
 		transform.position += (_lastPositions[0] - transform.position).normalized * (_deltaSpeed * Time.deltaTime);
 
 		if (Vector3.Distance(_lastPositions[0], transform.position) > 0.01f) {

@@ -34,7 +34,7 @@ public class PlayerSettings : MonoBehaviour
 
     public void SetPlayerNameOptions()
     {
-        _playerName = nameInputField.GetComponent<InputField>().textComponent.text;
+        _playerName = nameInputField.GetComponent<InputField>().text;
         if (_playerName != string.Empty)
         {
             PlayerPrefs.SetString("PlayerName", _playerName);

@@ -43,7 +43,7 @@ public class WelcomeScreen : MonoBehaviour {
 
     public void RecieveName()
     {
-        PlayerPrefs.SetString("PlayerName", nameInputField.GetComponent<InputField>().textComponent.text);
+        PlayerPrefs.SetString("PlayerName", nameInputField.GetComponent<InputField>().text);
     }
 
     public void CloseSelectNamePanel()

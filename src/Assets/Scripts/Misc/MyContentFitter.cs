@@ -24,7 +24,7 @@ public class MyContentFitter : MonoBehaviour {
 			RectTransform rectChild = transform.GetChild(i) as RectTransform;
 
 			if(rectChild.localPosition.x - rectChild.sizeDelta.x/2 < 0)
-			if((rectChild.localPosition.x - rectChild.sizeDelta.x/2)*-1 > rectSelf.sizeDelta.x)
+			if((rectChild.localPosition.x - rectChild.sizeDelta.x/2)*-2 + offSetX > rectSelf.sizeDelta.x)
 				rectSelf.sizeDelta = new Vector2( (rectChild.localPosition.x - rectChild.sizeDelta.x/2)*-2 + offSetX
 				                                 , rectSelf.sizeDelta.y );
 		}

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.IO;
 using UnityEngine.Networking;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Collections.Generic;
 using System.Net;
@@ -82,7 +83,7 @@ public class ClientScript : MonoBehaviour
 
     private void Update()
     {
-        if (_connected)
+        while (_connected)
         {
             int recHostId;
             int recConnectionId;
@@ -96,7 +97,7 @@ public class ClientScript : MonoBehaviour
             switch (myRecNetworkEvent)
             {
                 case NetworkEventType.Nothing:
-                    break;
+                    return;
 
                 case NetworkEventType.ConnectEvent:
                     UnityEngine.Debug.Log("incoming connection event received");
@@ -108,6 +109,7 @@ public class ClientScript : MonoBehaviour
                 case NetworkEventType.DataEvent:
                     Stream stream = new MemoryStream(recBuffer);
                     BinaryFormatter bf = new BinaryFormatter();
+                    bf.Binder = new MessageBinder();
                     myMessage recieved = (myMessage)bf.Deserialize(stream);
                     switch (recieved.type)
                     {
@@ -536,7 +538,7 @@ public class ClientScript : MonoBehaviour
         message.type = myMessage.MessageType.lobbyMessage;
         message.lobbyId = _lobbyId;
         message.text = smessage;
-        message.name = _name;
+        message.name = sender;
 
         byte error;
         byte[] myBuffer = new byte[1024];
@@ -578,5 +580,21 @@ public class ClientScript : MonoBehaviour
         bf.Serialize(stream, message);
         int bufferSize = 1024;
         NetworkTransport.Send(_serverSocketId, _connectionId, _myReliableChannelId, myBuffer, bufferSize, out error);
+    }
+}
+
+// Lets the BinaryFormatter build only the types that a message is made of.
+public class MessageBinder : SerializationBinder
+{
+    private static readonly System.Type[] _messageTypes = { typeof(myMessage), typeof(myMessage.MessageType), typeof(LobbyData), typeof(ClientData) };
+
+    public override System.Type BindToType(string assemblyName, string typeName)
+    {
+        foreach (System.Type type in _messageTypes)
+        {
+            if (type.FullName == typeName)
+                return type;
+        }
+        throw new SerializationException("Unexpected type in a message: " + typeName);
     }
 }
