@@ -42,6 +42,7 @@ public class MultiplayerTests
 				Assert.Equal("Search a lobby", Text(bob.Show(), "JoinOrHost/btnSearchLobby/Text"));
 				Assert.Equal("This is your lobby\\nConnections: 1/5", Text(alice.Show(), "InLobbyAsHost/txt_lobbyinfo"));
 				bob.Send("click btnSearchLobby", "wait 1", "click btnLobby(Clone)", "wait 1");
+				bob.Show();
 				alice.Send("click btnCloseLobby", "wait 1.5");
 				Assert.Equal("Search a lobby", Text(alice.Show(), "JoinOrHost/btnSearchLobby/Text"));
 				List<string> back = bob.Show();
