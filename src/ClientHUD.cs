@@ -92,7 +92,7 @@ public class ClientHUD : MonoBehaviour
 				_InLobby.SetActive (true);
 
 			//delete chat
-			((Text)_InLobby.transform.FindChild ("txt_chat").GetComponent<Text> ()).text = "CHAT: \n";
+			_InLobby.transform.FindChild ("txt_chat").GetComponent<Text> ().text = "CHAT: \n";
 
 				if (_player == null) {
 					_player = Instantiate (planes [PlayerPrefs.GetInt("planeID")], Vector3.zero, Quaternion.identity) as GameObject;
@@ -105,7 +105,7 @@ public class ClientHUD : MonoBehaviour
 				_InLobbyAsHost.SetActive (true);
 
 				//delete chat
-				((Text)_InLobbyAsHost.transform.FindChild ("txt_chat").GetComponent<Text> ()).text = "CHAT: \n";
+				_InLobbyAsHost.transform.FindChild ("txt_chat").GetComponent<Text> ().text = "CHAT: \n";
 
 				if (_player == null) {
 					_player = Instantiate (planes[PlayerPrefs.GetInt("planeID")], Vector3.zero, Quaternion.identity) as GameObject;
@@ -189,12 +189,12 @@ public class ClientHUD : MonoBehaviour
 					{
 						if(_hudState == HudState.InLobby)
 						{
-							Text t = ((Text)_InLobby.transform.FindChild ("txt_chat").GetComponent<Text> ());
+							Text t = _InLobby.transform.FindChild ("txt_chat").GetComponent<Text> ();
                             t.text += client.lobbyMessages[y].message + "\n";
 						}
 						else
 						{
-							Text t = ((Text)_InLobbyAsHost.transform.FindChild ("txt_chat").GetComponent<Text> ());
+							Text t = _InLobbyAsHost.transform.FindChild ("txt_chat").GetComponent<Text> ();
 							t.text += client.lobbyMessages[y].message + "\n";
 						}
 						client.lobbyMessages.Remove( client.lobbyMessages[y]);
@@ -207,12 +207,12 @@ public class ClientHUD : MonoBehaviour
 					{
 						if(_hudState == HudState.InLobby)
 						{
-							Text t = ((Text)_InLobby.transform.FindChild ("txt_chat").GetComponent<Text> ());
+							Text t = _InLobby.transform.FindChild ("txt_chat").GetComponent<Text> ();
 							t.text += client.chatMessages[y].sender +": "+ client.chatMessages[y].message + "\n";
 						}
 						else
 						{
-							Text t = ((Text)_InLobbyAsHost.transform.FindChild ("txt_chat").GetComponent<Text> ());
+							Text t = _InLobbyAsHost.transform.FindChild ("txt_chat").GetComponent<Text> ();
 							t.text += client.chatMessages[y].sender +": "+ client.chatMessages[y].message + "\n";
 						}
 						client.chatMessages.Remove( client.chatMessages[y]);
@@ -331,7 +331,7 @@ public class ClientHUD : MonoBehaviour
 				//update hud texts and depending on connection status
 				if (client.clientState == ClientScript.ClientState.InLobby)
 				{
-					((Text)_InLobby.transform.FindChild("txt_lobbyinfo").GetComponent<Text>()).text = "WAITING TILL THE GAME STARTS";
+					_InLobby.transform.FindChild("txt_lobbyinfo").GetComponent<Text>().text = "WAITING TILL THE GAME STARTS";
 
 					//send position updates if we are in lobby
 					if (_timeSinceLastPositionUpdate >= _sendRate)
@@ -350,8 +350,8 @@ public class ClientHUD : MonoBehaviour
 				//handle lobby text infos
 				if (client.clientState == ClientScript.ClientState.InLobbyAsHost)
 				{
-					((Text)_InLobbyAsHost.transform.FindChild("txt_lobbyinfo").GetComponent<Text>()).text = "This is your lobby\n";
-					((Text)_InLobbyAsHost.transform.FindChild("txt_lobbyinfo").GetComponent<Text>()).text += "Connections: " + client.currentLobby.connections +"/" + client.currentLobby.maxConnections;
+					_InLobbyAsHost.transform.FindChild("txt_lobbyinfo").GetComponent<Text>().text = "This is your lobby\n";
+					_InLobbyAsHost.transform.FindChild("txt_lobbyinfo").GetComponent<Text>().text += "Connections: " + client.currentLobby.connections +"/" + client.currentLobby.maxConnections;
 
 					//send position updates if we are in lobby
 					if (_timeSinceLastPositionUpdate >= _sendRate)
@@ -367,7 +367,7 @@ public class ClientHUD : MonoBehaviour
 				}
 				else
 				{
-					((Text)_InLobbyAsHost.transform.FindChild("txt_lobbyinfo").GetComponent<Text>()).text = "WAITING FOR LOBBY INFORMATIONS";
+					_InLobbyAsHost.transform.FindChild("txt_lobbyinfo").GetComponent<Text>().text = "WAITING FOR LOBBY INFORMATIONS";
 				}
 			
 				break;
@@ -388,12 +388,12 @@ public class ClientHUD : MonoBehaviour
 	*/
 	public void sendLobbyChatMessage()
 	{
-		if (((Text)_InLobby.transform.FindChild ("inp_chat").FindChild ("Text").GetComponent<Text> ()).text != string.Empty) 
+		if (_InLobby.transform.FindChild ("inp_chat").FindChild ("Text").GetComponent<Text> ().text != string.Empty) 
 		{
-			client.SendSocketLobbyChatMessage(((Text)_InLobby.transform.FindChild ("inp_chat").FindChild ("Text").GetComponent<Text> ()).text, client.name);
-			((InputField)_InLobby.transform.FindChild("inp_chat").GetComponent<InputField>()).text = string.Empty;
-            ((InputField)_InLobby.transform.FindChild("inp_chat").GetComponent<InputField>()).Select();
-			((InputField)_InLobby.transform.FindChild("inp_chat").GetComponent<InputField>()).ActivateInputField();
+			client.SendSocketLobbyChatMessage(_InLobby.transform.FindChild ("inp_chat").FindChild ("Text").GetComponent<Text> ().text, client.name);
+			_InLobby.transform.FindChild("inp_chat").GetComponent<InputField>().text = string.Empty;
+            _InLobby.transform.FindChild("inp_chat").GetComponent<InputField>().Select();
+			_InLobby.transform.FindChild("inp_chat").GetComponent<InputField>().ActivateInputField();
         }
 	}
 
@@ -403,12 +403,12 @@ public class ClientHUD : MonoBehaviour
 	public void sendLobbyHostChatMessage()
 	{
 
-		if (((Text)_InLobbyAsHost.transform.FindChild ("inp_chat").FindChild ("Text").GetComponent<Text> ()).text != string.Empty) 
+		if (_InLobbyAsHost.transform.FindChild ("inp_chat").FindChild ("Text").GetComponent<Text> ().text != string.Empty) 
 		{
-			client.SendSocketLobbyChatMessage(((Text)_InLobbyAsHost.transform.FindChild ("inp_chat").FindChild ("Text").GetComponent<Text> ()).text, client.name);
-			((InputField)_InLobbyAsHost.transform.FindChild("inp_chat").GetComponent<InputField>()).text = string.Empty;
-			((InputField)_InLobbyAsHost.transform.FindChild("inp_chat").GetComponent<InputField>()).Select();
-			((InputField)_InLobbyAsHost.transform.FindChild("inp_chat").GetComponent<InputField>()).ActivateInputField();
+			client.SendSocketLobbyChatMessage(_InLobbyAsHost.transform.FindChild ("inp_chat").FindChild ("Text").GetComponent<Text> ().text, client.name);
+			_InLobbyAsHost.transform.FindChild("inp_chat").GetComponent<InputField>().text = string.Empty;
+			_InLobbyAsHost.transform.FindChild("inp_chat").GetComponent<InputField>().Select();
+			_InLobbyAsHost.transform.FindChild("inp_chat").GetComponent<InputField>().ActivateInputField();
 		}
 	}
 
@@ -500,7 +500,7 @@ public class ClientHUD : MonoBehaviour
 			_openLobbyListObjects[i].GetComponent<Button>().onClick.AddListener(() => {joinLobby(tempLobbyId);});
 
             //change lobby info txt
-            ((Text)_openLobbyListObjects[i].transform.FindChild("Text").GetComponent<Text>()).text = "Name: " + client.openLobbies[i].name + " " + client.openLobbies[i].connections + "/" + client.openLobbies[i].maxConnections;
+            _openLobbyListObjects[i].transform.FindChild("Text").GetComponent<Text>().text = "Name: " + client.openLobbies[i].name + " " + client.openLobbies[i].connections + "/" + client.openLobbies[i].maxConnections;
 		}
 	}
 }
