@@ -72,7 +72,7 @@ public class MultiplayerGamePlane : MonoBehaviour
 		_gotInput = joystick.pressed;
 
 		// Check if the game has started.
-		if ((int)manager.controller.gameState == (int)MultiplayerController.GameState.Running)
+		if (manager.controller.gameState == MultiplayerController.GameState.Running)
 		{
 			// Check if the mouse is pressed.
 			if (_gotInput)

@@ -152,7 +152,7 @@ public class MainPlane : MonoBehaviour {
 	{
 		_gotInput = joystick.pressed;
         
-		if ((int)_multiplayerGameManager.controller.gameState == 0) {
+		if (_multiplayerGameManager.controller.gameState == MultiplayerController.GameState.Running) {
 			if (_gotInput) {
 				transform.rotation = Quaternion.LookRotation (new Vector3 (joystick.getInputDirection ().x, 0f, joystick.getInputDirection ().y));
 				_speed = maxSpeed * joystick.getInputPower ();
