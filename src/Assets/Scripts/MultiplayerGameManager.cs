@@ -277,13 +277,13 @@ public class MultiplayerGameManager : MonoBehaviour
         }
         else if (_gameMode == _mode_TimeAttack)
         {
-            int randomPoint = Mathf.RoundToInt((int)Random.Range(0, _level.allDestinationPoints.Count));
+            int randomPoint = Mathf.RoundToInt(Random.Range(0, _level.allDestinationPoints.Count));
             _level.allDestinationPoints[randomPoint].SetActive(true);
             _oldDestPoint = randomPoint;
         }
         else if (_gameMode == _mode_Survival)
         {
-            int randomPoint = Mathf.RoundToInt((int)Random.Range(0, _level.allDestinationPoints.Count));
+            int randomPoint = Mathf.RoundToInt(Random.Range(0, _level.allDestinationPoints.Count));
             _level.allDestinationPoints[randomPoint].SetActive(true);
             _oldDestPoint = randomPoint;
         }
@@ -327,8 +327,8 @@ public class MultiplayerGameManager : MonoBehaviour
         if (scoreManipulator > 2)
         {
 
-            _score += (int)((100 * (scoreManipulator / 2)));
-            _tempDisplayScore = ((100) * (scoreManipulator / 2));
+            _score += (int)(100 * (scoreManipulator / 2));
+            _tempDisplayScore = 100 * (scoreManipulator / 2);
         }
         else
         {
@@ -360,11 +360,11 @@ public class MultiplayerGameManager : MonoBehaviour
                 break;
             /* Time Attack Mode */
             case _mode_TimeAttack:
-                int point = Mathf.RoundToInt((int)Random.Range(0, _level.allDestinationPoints.Count));
+                int point = Mathf.RoundToInt(Random.Range(0, _level.allDestinationPoints.Count));
 
                 while (point == _oldDestPoint)
                 {
-                    point = Mathf.RoundToInt((int)Random.Range(0, _level.allDestinationPoints.Count));
+                    point = Mathf.RoundToInt(Random.Range(0, _level.allDestinationPoints.Count));
                 }
 
                 _level.allDestinationPoints[point].SetActive(true);
@@ -373,11 +373,11 @@ public class MultiplayerGameManager : MonoBehaviour
                 break;
             /* Survival Mode */
             case _mode_Survival:
-                int point2 = Mathf.RoundToInt((int)Random.Range(0, _level.allDestinationPoints.Count));
+                int point2 = Mathf.RoundToInt(Random.Range(0, _level.allDestinationPoints.Count));
 
                 while (point2 == _oldDestPoint)
                 {
-                    point2 = Mathf.RoundToInt((int)Random.Range(0, _level.allDestinationPoints.Count));
+                    point2 = Mathf.RoundToInt(Random.Range(0, _level.allDestinationPoints.Count));
                 }
 
                 _level.allDestinationPoints[point2].SetActive(true);
@@ -430,7 +430,7 @@ public class MultiplayerGameManager : MonoBehaviour
         {
             case _mode_Race:
 
-                int point = Mathf.RoundToInt((int)Random.Range(0, _level.allDestinationPoints.Count));
+                int point = Mathf.RoundToInt(Random.Range(0, _level.allDestinationPoints.Count));
 
                 /* Als de huidige plaats de laatste is */
                 if (_discoveredDestPoints + 1 >= _raceDestinations.Count)
@@ -438,14 +438,14 @@ public class MultiplayerGameManager : MonoBehaviour
 
                     while (point == _level.allDestinationPoints.IndexOf(_raceDestinations[_discoveredDestPoints]))
                     {
-                        point = Mathf.RoundToInt((int)Random.Range(0, _level.allDestinationPoints.Count));
+                        point = Mathf.RoundToInt(Random.Range(0, _level.allDestinationPoints.Count));
                     }
                 }
                 else
                 {
                     while (point == _level.allDestinationPoints.IndexOf(_raceDestinations[_discoveredDestPoints]) || point == _level.allDestinationPoints.IndexOf(_raceDestinations[_discoveredDestPoints + 1]))
                     {
-                        point = Mathf.RoundToInt((int)Random.Range(0, _level.allDestinationPoints.Count));
+                        point = Mathf.RoundToInt(Random.Range(0, _level.allDestinationPoints.Count));
                     }
                 }
 
@@ -454,22 +454,22 @@ public class MultiplayerGameManager : MonoBehaviour
 
                 break;
             case _mode_TimeAttack:
-                int point2 = Mathf.RoundToInt((int)Random.Range(0, _level.allDestinationPoints.Count));
+                int point2 = Mathf.RoundToInt(Random.Range(0, _level.allDestinationPoints.Count));
 
                 while (point2 == _oldDestPoint)
                 {
-                    point2 = Mathf.RoundToInt((int)Random.Range(0, _level.allDestinationPoints.Count));
+                    point2 = Mathf.RoundToInt(Random.Range(0, _level.allDestinationPoints.Count));
                 }
 
                 _level.allDestinationPoints[point2].SetActive(true);
                 _oldDestPoint = point2;
                 break;
             case _mode_Survival:
-                int point3 = Mathf.RoundToInt((int)Random.Range(0, _level.allDestinationPoints.Count));
+                int point3 = Mathf.RoundToInt(Random.Range(0, _level.allDestinationPoints.Count));
 
                 while (point3 == _oldDestPoint)
                 {
-                    point3 = Mathf.RoundToInt((int)Random.Range(0, _level.allDestinationPoints.Count));
+                    point3 = Mathf.RoundToInt(Random.Range(0, _level.allDestinationPoints.Count));
                 }
 
                 _level.allDestinationPoints[point3].SetActive(true);

@@ -29,7 +29,7 @@ public class PlayerSettings : MonoBehaviour
     public void SetPlayerName(string playerName)
     {
         _playerName = playerName;
-        PlayerPrefs.SetString("PlayerName", _playerName.ToString());
+        PlayerPrefs.SetString("PlayerName", _playerName);
     }
 
     public void SetPlayerNameOptions()

@@ -25,12 +25,12 @@ public class RewardParticlesScript : MonoBehaviour
 	void Update()
 	{
 		if (_spManager != null) {
-			if ((int)_spManager.state == GameManager.STATE_PLAYING) {
+			if (_spManager.state == GameManager.STATE_PLAYING) {
 				_liveTime -= Time.deltaTime;
 				if (_liveTime <= 0) {
 					Destroy (gameObject);
 				}
-			} else if ((int)_spManager.state == GameManager.STATE_END) {
+			} else if (_spManager.state == GameManager.STATE_END) {
 				_ptclYellow.Pause ();
 				_ptclGreen.Pause ();
 				_ptclBlue.Pause ();
@@ -39,7 +39,7 @@ public class RewardParticlesScript : MonoBehaviour
 			}
 
 		} else {
-			if ((int)_mpManager.state == GameManager.STATE_PLAYING)
+			if (_mpManager.state == MultiplayerGameManager.STATE_PLAYING)
 			{
 				_liveTime -= Time.deltaTime;
 				if (_liveTime <= 0)
@@ -47,7 +47,7 @@ public class RewardParticlesScript : MonoBehaviour
 					Destroy(gameObject);
 				}
 			}
-			else if ((int)_mpManager.state == GameManager.STATE_END)
+			else if (_mpManager.state == MultiplayerGameManager.STATE_END)
 			{
 				_ptclYellow.Pause();
 				_ptclGreen.Pause();
