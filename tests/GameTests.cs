@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Xunit;
 using static Player;
 
-/// <summary>Jobs 8 to 13: Race, Time Attack, Survival, pause, a destination out of time, the arrow buttons.</summary>
+/// <summary>Race, Time Attack, Survival, pause, a destination out of time, the arrow buttons.</summary>
 public class GameTests
 {
 	/// <summary>From the main menu, as a player does: map, mode, its options, then Start.</summary>

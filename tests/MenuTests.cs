@@ -3,7 +3,7 @@ using System.Linq;
 using Xunit;
 using static Player;
 
-/// <summary>Jobs 1 to 7: start-up, first run, the main menu, language, customisation, decoration, single-player options.</summary>
+/// <summary>Start-up, first run, the main menu, language, customisation, decoration, single-player options.</summary>
 public class MenuTests
 {
 	[Fact]

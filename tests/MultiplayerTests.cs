@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Xunit;
 using static Player;
 
-/// <summary>Jobs 14 to 19: the server stand-in and the players as separate processes, one server at a time (port 8888).</summary>
+/// <summary>Lobbies, chat, flying in the lobby, games, the presentation lobby and a lost server: the server stand-in and the players as separate processes, one server at a time (port 8888).</summary>
 [Collection("server")]
 public class MultiplayerTests
 {
