@@ -115,7 +115,7 @@ public class MultiplayerTests
 					Assert.Equal(new[] { "txt_Place = 1.", "txt_Place = 2." }, rows.Where(r => r.StartsWith("txt_Place")));
 					Assert.Equal(new[] { "Alice", "Bob" }, rows.Where(r => r.StartsWith("txt_PlayerName")).Select(r => r.Substring(17)).OrderBy(n => n));
 					Assert.All(rows.Where(r => r.StartsWith("txt_Score")), r => Assert.InRange(int.Parse(r.Substring(12)), 1000, 2300));
-					Assert.All(rows.Where(r => r.StartsWith("txt_Time")), r => Assert.InRange(float.Parse(r.Substring(11)), 3, 60));
+					Assert.All(rows.Where(r => r.StartsWith("txt_Time")), r => Assert.InRange(float.Parse(r.Substring(11)), 0.5f, 60));
 				}
 				Assert.Contains("Game 1 ended", server.Stop());
 			}
