@@ -47,6 +47,9 @@ public class Proc : IDisposable
 		return string.Join("\n", output);
 	}
 
+	/// <summary>Stops the program (true) or lets it run on (false), as a long frame does: what arrives meanwhile is read in its next frame.</summary>
+	public void Pause(bool paused) { Process.Start("kill", (paused ? "-STOP " : "-CONT ") + process.Id).WaitForExit(); }
+
 	public void Dispose() { try { if (!process.HasExited) process.Kill(); } catch (InvalidOperationException) { } }
 }
 

@@ -43,10 +43,14 @@ public class MultiplayerTests
 				Assert.Equal("This is your lobby\\nConnections: 1/5", Text(alice.Show(), "InLobbyAsHost/txt_lobbyinfo"));
 				bob.Send("click btnSearchLobby", "wait 1", "click btnLobby(Clone)", "wait 1");
 				bob.Show();
-				alice.Send("click btnCloseLobby", "wait 1.5");
+				bob.Pause(true);
+				alice.Send("wait 0.5", "click btnCloseLobby", "wait 1.5");
 				Assert.Equal("Search a lobby", Text(alice.Show(), "JoinOrHost/btnSearchLobby/Text"));
+				bob.Pause(false);
+				bob.Send("wait 0.5");
 				List<string> back = bob.Show();
 				Assert.Equal("Play", Text(back, "pnlMain/btnPlay/Text"));
+				Assert.DoesNotContain(back, l => l.StartsWith("sprite Plane"));
 				Assert.Contains("Lobby Terminated!", bob.output);
 				bob.Send("click btnMultiplayer", "wait 1.5", "click btnLeaveLobby", "click btnSearchLobby", "wait 1");
 				Assert.Null(Text(bob.Show(), "btnLobby(Clone)/Text"));
@@ -69,6 +73,12 @@ public class MultiplayerTests
 				bob.Send("wait 0.5");
 				Assert.Equal("CHAT: \\nBob: hi alice\\nAlice: hello bob\\n", Text(alice.Show(), "InLobbyAsHost/txt_chat"));
 				Assert.Equal("CHAT: \\nBob: hi alice\\nAlice: hello bob\\n", Text(bob.Show(), "InLobby/txt_chat"));
+				alice.Pause(true);
+				bob.Send("type inp_chat one", "click btnSend", "type inp_chat two", "click btnSend", "wait 0.5");
+				bob.Show();
+				alice.Pause(false);
+				alice.Send("wait 0.5");
+				Assert.EndsWith("Bob: one\\nBob: two\\n", Text(alice.Show(), "InLobbyAsHost/txt_chat"));
 			}
 		}
 	}

@@ -168,38 +168,38 @@ public class ClientScript : MonoBehaviour
                             _isInLobby = false;
                             _isLobbyHost = false;
                             _lobbyId = -1;
-                            _events.Add(new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.GameInfo));
+                            _events.Insert(0, new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.GameInfo));
                             break;
                         case myMessage.MessageType.gameCountdownStarted:
-                            _events.Add(new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.GameStartCountdown));
+                            _events.Insert(0, new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.GameStartCountdown));
                             break;
                         case myMessage.MessageType.gameStarted:
-                            _events.Add(new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.GameStarted));
+                            _events.Insert(0, new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.GameStarted));
                             break;
                         case myMessage.MessageType.gamePositionUpdate:
                             _currentGame.clients = recieved.lobbies[0].clients;
-                            _events.Add(new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.GameClientsRefreshed));
+                            _events.Insert(0, new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.GameClientsRefreshed));
                             break;
                         case myMessage.MessageType.gameEnded:
-                            _events.Add(new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.GameEnded));
+                            _events.Insert(0, new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.GameEnded));
                             break;
                         case myMessage.MessageType.gameEndScore:
                             _clientState = ClientScript.ClientState.Waiting;
                             _currentGame.clients = recieved.lobbies[0].clients;
-                            _events.Add(new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.GameEndScore));
+                            _events.Insert(0, new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.GameEndScore));
                             break;
                         case myMessage.MessageType.lobbyChatMessage:
-                            _chatMessages.Add(new ChatMessage(recieved.text, recieved.name));
-                            _events.Add(new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.ChatMessage));
+                            _chatMessages.Insert(0, new ChatMessage(recieved.text, recieved.name));
+                            _events.Insert(0, new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.ChatMessage));
                             break;
                         case myMessage.MessageType.lobbyMessage:
-                            _lobbyMessages.Add(new ChatMessage(recieved.text, "Lobby"));
-                            _events.Add(new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.LobbyMessage));
+                            _lobbyMessages.Insert(0, new ChatMessage(recieved.text, "Lobby"));
+                            _events.Insert(0, new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.LobbyMessage));
                             break;
                         case myMessage.MessageType.lobbyPositionUpdate:
                             _currentLobby.owner = recieved.lobbies[0].owner;
                             _currentLobby.clients = recieved.lobbies[0].clients;
-                            _events.Add(new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.LobbyClientsRefreshed));
+                            _events.Insert(0, new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.LobbyClientsRefreshed));
                             break;
                         case myMessage.MessageType.lobbyInfo:
                             _currentLobby = new LobbyData();
@@ -209,7 +209,7 @@ public class ClientScript : MonoBehaviour
                             _currentLobby.owner = recieved.lobbies[0].owner;
                             _currentLobby.name = recieved.lobbies[0].name;
                             _currentLobby.clients = recieved.lobbies[0].clients;
-                            _events.Add(new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.LobbyInfoRefreshed));
+                            _events.Insert(0, new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.LobbyInfoRefreshed));
                             break;
                         case myMessage.MessageType.openLobbyList:
                             _openLobbies.Clear();
@@ -217,7 +217,7 @@ public class ClientScript : MonoBehaviour
                             {
                                 _openLobbies.Add(recieved.lobbies[i]);
                             }
-                            _events.Add(new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.OpenLobbyListRefreshed));
+                            _events.Insert(0, new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.OpenLobbyListRefreshed));
                             break;
                         case myMessage.MessageType.lobbyTerminated:
                             _isInLobby = false;
@@ -225,7 +225,7 @@ public class ClientScript : MonoBehaviour
                             _lobbyTerminated = true;
                             _lobbyId = -1;
                             _clientState = ClientScript.ClientState.Waiting;
-                            _events.Add(new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.LobbyTerminated));
+                            _events.Insert(0, new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.LobbyTerminated));
                             break;
                     }
                     break;
@@ -235,7 +235,7 @@ public class ClientScript : MonoBehaviour
                     _isInLobby = false;
                     _isLobbyHost = false;
                     _clientState = ClientScript.ClientState.Waiting;
-                    _events.Add(new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.ServerShutdown));
+                    _events.Insert(0, new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.ServerShutdown));
                     break;
             }
         }
@@ -244,7 +244,7 @@ public class ClientScript : MonoBehaviour
     {
         byte error;
         NetworkTransport.Disconnect(_serverSocketId, _connectionId, out error);
-        _events.Add(new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.ServerShutdown));
+        _events.Insert(0, new MyNetworkEvent(MyNetworkEvent.MyNetworkEventType.ServerShutdown));
         _connected = false;
     }
 
